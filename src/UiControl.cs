@@ -87,3 +87,69 @@ public class GameLevelSetting : MonoBehaviour
         }
     }
 }
+
+//// GlobalFader ////
+
+public class GlobalFader : MonoBehaviour
+{
+    private static GlobalFader itsInstance;
+    private static float itsStartTime;
+    private static System.Action itsStartAction;
+    private Image itsImage;
+
+    void Awake()
+    {
+        itsInstance = this;
+        itsImage = GetComponent<Image>();
+    }
+
+    void Start()
+    {
+        StartCoroutine(Fade(1.0f, 0.0f, itsStartTime, itsStartAction));
+    }
+
+    public static void SetStartAction(float theTime, System.Action theAction)
+    {
+        itsStartTime = theTime;
+        itsStartAction = theAction;
+    }
+
+    public static void FadeOut(float theTime, System.Action theAction)
+    {
+        itsInstance.StartCoroutine(itsInstance.Fade(0.0f, 1.0f, theTime, theAction));
+    }
+
+    private System.Collections.IEnumerator Fade(float theFrom, float theTo, float theTime, System.Action theAction)
+    {
+        Color theColor = itsImage.color;
+        for (float theElapsed = 0.0f; theElapsed < theTime; theElapsed += Time.deltaTime)
+        {
+            theColor.a = theFrom + (theTo - theFrom) * theElapsed / theTime;
+            itsImage.color = theColor;
+            yield return null;
+        }
+        theColor.a = theTo;
+        itsImage.color = theColor;
+        theAction();
+    }
+}
+
+//// UiButtonSwitcher ////
+
+public class UiButtonSwitcher : MonoBehaviour
+{
+    public void SetInteractable(bool theValue)
+    {
+        GetComponent<Button>().interactable = theValue;
+    }
+}
+
+//// UiToggleSwitcher ////
+
+public class UiToggleSwitcher : MonoBehaviour
+{
+    public void SetInteractable(bool theValue)
+    {
+        GetComponent<Toggle>().interactable = theValue;
+    }
+}
