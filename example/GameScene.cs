@@ -17,13 +17,12 @@ public class GameScene
     private const string itsCellCharacters = "└┌┐┘│─╪╫^>v<ox";
     private const string itsUsage = "commands: click X Y, up, right, down, left, retract, start, retry, quit, level, level N\n";
 
-    public readonly GameMasterController itsMaster;
     public readonly GameFieldController itsField;
     public readonly GameLevelSetting itsLevel;
-    public readonly Image itsFader;
+    public readonly Toggle[] itsToggles = new Toggle[5];
+    private readonly GameMasterController itsMaster;
     private readonly SpriteRenderer itsMark;
     private readonly Dictionary<string, Button> itsButtons = new Dictionary<string, Button>();
-    private readonly Toggle[] itsToggles = new Toggle[5];
 
     public GameScene()
     {
@@ -41,7 +40,7 @@ public class GameScene
         theMaster.AddComponent<MouseClickDispatcher>();
 
         GameObject theFader = Add(theScene, "Fader", null);
-        itsFader = theFader.AddComponent<Image>();
+        theFader.AddComponent<Image>();
         theFader.AddComponent<FaderSpriteSetup>();
         theFader.AddComponent<GlobalFader>();
 
@@ -152,12 +151,12 @@ public class GameScene
     }
 
     /// <summary>
-    /// Runs about a second of game time, or up to the quit; returns the sounds played, the field
-    /// (top row first), the interactable buttons and the level toggles that are on.
+    /// Runs frames (about a second of game time), or up to the quit; returns the sounds played,
+    /// the field (top row first), the interactable buttons and the level toggles that are on.
     /// </summary>
-    public string Run()
+    public string Run(int theFrames = 50)
     {
-        for (int theFrame = 0; theFrame < 50 && !Application.hasQuit; theFrame++)
+        for (int theFrame = 0; theFrame < theFrames && !Application.hasQuit; theFrame++)
             EngineLoop.RunFrame();
         StringBuilder theText = new StringBuilder();
         foreach (string theSound in AudioSource.played)
