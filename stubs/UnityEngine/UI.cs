@@ -1,4 +1,4 @@
-// A plain stand-in of Unity's UI: images, buttons and toggles. It draws nothing.
+// A plain stand-in of the Unity engine: its UI (images, buttons and toggles). It draws nothing.
 namespace UnityEngine.UI
 {
     public class Image : Behaviour
