@@ -69,10 +69,12 @@ namespace UnityEngine
         {
             foreach (Component theComponent in EngineLoop.Components())
             {
-                Vector3 theCenter = theComponent.transform.position;
-                if (theComponent is BoxCollider2D theBox && theBox.enabled
-                    && System.Math.Abs(thePoint.x - theCenter.x) <= 0.5f && System.Math.Abs(thePoint.y - theCenter.y) <= 0.5f)
-                    return theBox;
+                if (theComponent is BoxCollider2D theBox && theBox.enabled)
+                {
+                    Vector3 theCenter = theBox.transform.position;
+                    if (System.Math.Abs(thePoint.x - theCenter.x) <= 0.5f && System.Math.Abs(thePoint.y - theCenter.y) <= 0.5f)
+                        return theBox;
+                }
             }
             return null;
         }
