@@ -74,6 +74,7 @@ public class GameScene
         {
             GameObject theToggle = Add(theScene, "Level" + theIndex, theLevel);
             itsToggles[theIndex] = theToggle.AddComponent<Toggle>();
+            itsToggles[theIndex].interactable = false;
             theToggle.AddComponent<UiToggleSwitcher>();
         }
         SetField(itsLevel, "itsToggle", itsToggles);

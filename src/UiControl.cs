@@ -61,9 +61,7 @@ public class GameLevelSetting : MonoBehaviour
     public void SetOperationAvail(bool theValue)
     {
         itsOperationFlag = theValue;
-        // Toggles are refreshed only when operation is enabled.
-        if(itsOperationFlag)
-            SetToggles();
+        SetToggles();
     }
 
     private void SetToggles()
@@ -80,7 +78,7 @@ public class GameLevelSetting : MonoBehaviour
             else
             {
                 itsToggle[theIndex].SetIsOnWithoutNotify(false);
-                itsToggleSwitcher[theIndex].SetInteractable(true);
+                itsToggleSwitcher[theIndex].SetInteractable(itsOperationFlag);
             }
             // Writes the same value on each pass.
             PlayerPrefs.SetInt(itsPrefsKey, itsGameLevel);

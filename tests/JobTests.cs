@@ -236,11 +236,14 @@ public class JobTests
     public void J10_ALevelToggleSetsAndSavesTheNextStartsLevel()
     {
         NewPuzzle(2, 0);
-        string theOutput = Play("level 1");
+        Assert.EndsWith("level: 0\n", Play("level 1"));
+        string theOutput = Play("level, level 1");
         Assert.EndsWith("level: 1\n", theOutput);
         Assert.Equal(1, PlayerPrefs.GetInt("UserPrefs_GameLevel", -1));
         Assert.False(itsScene.itsToggles[1].interactable);
         Assert.True(itsScene.itsToggles[0].interactable);
+        itsScene.itsLevel.SetOperationAvail(false);
+        Assert.EndsWith("level: 1\n", Play("level 0"));
         Play(itsFailedCircuit);
         Assert.Equal(4 + 3 * 12, Count(Play("start"), 'o'));
     }
