@@ -40,20 +40,20 @@ public class GameSpriteProvider : MonoBehaviour
 
         for(int idy = 0; idy < 4; ++idy)
         {
-            theRect.y = (float)(2 + idy * 64);
+            theRect.y = 2 + idy * 64;
             for(int idx = 0; idx < 4; ++idx)
             {
-                theRect.x = (float)(2 + idx * 64);
+                theRect.x = 2 + idx * 64;
                 // Index is row * 4 + column, counting rows from the texture bottom.
                 itsCellSprites[idy * 4 + idx] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePixelPerUnit, theExtent, theMeshType);
             }
         }
         for(int idx = 0; idx < 8; ++idx)
         {
-            theRect.x = (float)(514 + idx * 64);
+            theRect.x = 514 + idx * 64;
             for(int idy = 0; idy < 4; ++idy)
             {
-                theRect.y = (float)(194 - idy * 64);
+                theRect.y = 194 - idy * 64;
                 // Buttons are numbered by column first, with y going downward, e.g. index 5 is
                 // column 1, second from top.
                 itsButtonSprites[idx * 4 + idy] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePixelPerUnit2, theExtent, theMeshType);
@@ -64,7 +64,7 @@ public class GameSpriteProvider : MonoBehaviour
         theRect.y = 42.0f;
         for(int idx = 0; idx < 5; idx++)
         {
-            theRect.x = (float)(290 + idx * 32);
+            theRect.x = 290 + idx * 32;
             // The 12 px border lets these frames stretch as sliced images.
             itsTabFrameSprites[idx] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePixelPerUnit2, theExtent, theMeshType, theBorder);
         }
