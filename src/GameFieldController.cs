@@ -30,20 +30,20 @@ public class GameFieldController : MonoBehaviour
         Transform theTransform = transform.Find("GameCells");
         itsCurrentMark = theTransform.Find("CurrentMark").GetComponent<CurrentMarkController>();
         itsCurrentMark.SetDelegate(MoveStopped);
-        Vector3 theLcRef = Vector3.zero;
+        Vector3 theLocalPosition = Vector3.zero;
         string theCellName = "GameCell_";
         GameCellController.SetupClass(CellClicked);
         for (int idy = 0; idy < 16; ++idy)
         {
-            theLcRef.y = idy;
+            theLocalPosition.y = idy;
             for (int idx = 0; idx < 16; ++idx)
             {
-                theLcRef.x = idx;
+                theLocalPosition.x = idx;
                 int theId = idy * 16 + idx;
                 // Cells must be created in id order so the static instance table lines up with the
                 // ids.
                 GameObject theGameCell = Instantiate(itsGameCellPrefab, theTransform);
-                theGameCell.transform.localPosition = theLcRef;
+                theGameCell.transform.localPosition = theLocalPosition;
                 // Name holds x*100 + y, e.g. x 3, y 12 gives 0312.
                 theGameCell.name = theCellName + (idx * 100 + idy).ToString("D4");
                 theGameCell.GetComponent<GameCellController>().Setup(theId);
@@ -52,14 +52,14 @@ public class GameFieldController : MonoBehaviour
         itsGameCells = GameCellController.RefInstance();
         // Dropped so the grid is built only once.
         itsGameCellPrefab = null;
-        theLcRef.x = 0.0f;
-        theLcRef.y = 0.0f;
+        theLocalPosition.x = 0.0f;
+        theLocalPosition.y = 0.0f;
         for (int idy = 0; idy < 16; ++idy)
         {
-            theLcRef.y = idy;
+            theLocalPosition.y = idy;
             for (int idx = 0; idx < 16; ++idx)
             {
-                theLcRef.x = idx;
+                theLocalPosition.x = idx;
                 int theId = idy * 16 + idx;
                 GameCellController[] theNeighbor = new GameCellController[4];
                 // Neighbor slots follow direction order 0 up, 1 right, 2 down, 3 left; grid edges
@@ -124,13 +124,13 @@ public class GameFieldController : MonoBehaviour
 
         {
             int[] theCellTable = new int[256];
-            int theCellPointer1 = 0;
+            int theCellCount = 0;
                 
             System.Action<int> AddCell = (int theCellId) =>
             {
                 itsGameCells[theCellId].OpenCell();
                 itsOpenTable[theCellId] = true;
-                theCellTable[theCellPointer1++] = theCellId;
+                theCellTable[theCellCount++] = theCellId;
             };
 
             int thePointer = 0;
@@ -153,11 +153,11 @@ public class GameFieldController : MonoBehaviour
                 for (int theCount = 0; theCount < itsCircuitSize[itsGameLevel]; ++theCount)
                 {
                     // Growth stops early when no listed cell can grow.
-                    if (thePointer >= theCellPointer1)
+                    if (thePointer >= theCellCount)
                         break;
                     // Cells that cannot grow are swapped to the front below thePointer and never
                     // checked again.
-                    for (theCellRef = thePointer; theCellRef < theCellPointer1; ++theCellRef)
+                    for (theCellRef = thePointer; theCellRef < theCellCount; ++theCellRef)
                     {
                         for(theMask = 0; theMask < 8; ++theMask)
                         {
@@ -190,11 +190,11 @@ public class GameFieldController : MonoBehaviour
                             ++thePointer;
                         }
                     }
-                    if (thePointer < theCellPointer1)
+                    if (thePointer < theCellCount)
                     {
                         // Opens the diagonal and its two side cells, a 2x2 block with the chosen
                         // cell.
-                        theSelect = Random.Range(thePointer, theCellPointer1);
+                        theSelect = Random.Range(thePointer, theCellCount);
                         AddCell(theNeighborTable[theCellTable[theSelect]][theDirectionMask[theSelect]]);
                         AddCell(theNeighborTable[theCellTable[theSelect]][(theDirectionMask[theSelect] + 7) % 8]);
                         AddCell(theNeighborTable[theCellTable[theSelect]][(theDirectionMask[theSelect] + 1) % 8]);
