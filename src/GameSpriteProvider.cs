@@ -32,7 +32,7 @@ public class GameSpriteProvider : MonoBehaviour
         // Cells are 60 px at 60 pixels per unit, so one cell is one world unit and ids map
         // straight to positions.
         float thePixelPerUnit = 60.0f;
-        float thePixelPerUnit2 = 200.0f;
+        float theUiPixelPerUnit = 200.0f;
         uint theExtent = 0;
         SpriteMeshType theMeshType = SpriteMeshType.FullRect;
         // Each 60 px sprite sits in a 64 px slot with a 2 px gap, e.g. column 1 starts at x 66.
@@ -56,7 +56,7 @@ public class GameSpriteProvider : MonoBehaviour
                 theRect.y = 194 - idy * 64;
                 // Buttons are numbered by column first, with y going downward, e.g. index 5 is
                 // column 1, second from top.
-                itsButtonSprites[idx * 4 + idy] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePixelPerUnit2, theExtent, theMeshType);
+                itsButtonSprites[idx * 4 + idy] = Sprite.Create(itsBaseTexture, theRect, thePivot, theUiPixelPerUnit, theExtent, theMeshType);
             }
         }
         theRect.width = 28.0f;
@@ -66,25 +66,25 @@ public class GameSpriteProvider : MonoBehaviour
         {
             theRect.x = 290 + idx * 32;
             // The 12 px border lets these frames stretch as sliced images.
-            itsTabFrameSprites[idx] = Sprite.Create(itsBaseTexture, theRect, thePivot, thePixelPerUnit2, theExtent, theMeshType, theBorder);
+            itsTabFrameSprites[idx] = Sprite.Create(itsBaseTexture, theRect, thePivot, theUiPixelPerUnit, theExtent, theMeshType, theBorder);
         }
 
-        itsSliderSprites[0] = Sprite.Create(itsBaseTexture, new Rect(290.0f, 2.0f, 36.0f,36.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType, theBorder);
+        itsSliderSprites[0] = Sprite.Create(itsBaseTexture, new Rect(290.0f, 2.0f, 36.0f,36.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType, theBorder);
         // Both slider background entries share one sprite.
         itsSliderSprites[1] = itsSliderSprites[0];
-        itsSliderSprites[2] = Sprite.Create(itsBaseTexture, new Rect(332.0f, 4.0f, 32.0f, 32.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
+        itsSliderSprites[2] = Sprite.Create(itsBaseTexture, new Rect(332.0f, 4.0f, 32.0f, 32.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
 
-        itsToggleSprites[0] = Sprite.Create(itsBaseTexture, new Rect(372.0f, 4.0f, 32.0f, 32.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
-        itsToggleSprites[1] = Sprite.Create(itsBaseTexture, new Rect(420.0f, 12.0f, 16.0f, 16.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
+        itsToggleSprites[0] = Sprite.Create(itsBaseTexture, new Rect(372.0f, 4.0f, 32.0f, 32.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
+        itsToggleSprites[1] = Sprite.Create(itsBaseTexture, new Rect(420.0f, 12.0f, 16.0f, 16.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
 
-        itsUiFrameSprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 42.0f, 28.0f, 28.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType, theBorder);
-        itsWinSizeLabelSprite = Sprite.Create(itsBaseTexture, new Rect(2.0f, 72.0f, 220.0f, 28.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
-        itsAudioLabelSprite = Sprite.Create(itsBaseTexture, new Rect(226.0f, 72.0f, 60.0f, 28.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
+        itsUiFrameSprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 42.0f, 28.0f, 28.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType, theBorder);
+        itsWinSizeLabelSprite = Sprite.Create(itsBaseTexture, new Rect(2.0f, 72.0f, 220.0f, 28.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
+        itsAudioLabelSprite = Sprite.Create(itsBaseTexture, new Rect(226.0f, 72.0f, 60.0f, 28.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
 
-        itsTitle1Sprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 194.0f, 252.0f, 60.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
-        itsTitle2Sprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 130.0f, 252.0f, 60.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType);
+        itsTitle1Sprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 194.0f, 252.0f, 60.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
+        itsTitle2Sprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 130.0f, 252.0f, 60.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType);
 
-        itsPlaneSprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 2.0f, 28.0f, 28.0f), thePivot, thePixelPerUnit2, theExtent, theMeshType, theBorder);
+        itsPlaneSprite = Sprite.Create(itsBaseTexture, new Rect(258.0f, 2.0f, 28.0f, 28.0f), thePivot, theUiPixelPerUnit, theExtent, theMeshType, theBorder);
     }
 
     public static Sprite[] GetCell()
