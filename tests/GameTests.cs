@@ -30,7 +30,7 @@ public class SceneCollection : ICollectionFixture<SceneFixture>
 {
 }
 
-//// JobTests ////
+//// GameTests ////
 
 /// <summary>
 /// Puzzles on seed 2 at level 0 lay out these 25 cells (x 5..11, y 5..9), which the circuit
@@ -42,14 +42,14 @@ public class SceneCollection : ICollectionFixture<SceneFixture>
 /// y5 .....oo..oo
 /// </summary>
 [Collection("Scene")]
-public class JobTests
+public class GameTests
 {
     private const string itsCircuit = "left left left down right up up up right down down right up up right down down right right down left down left up";
     private const string itsFailedCircuit = "click 7 7, up, right, down, left";
     private readonly SceneFixture itsFixture;
     private readonly GameScene itsScene;
 
-    public JobTests(SceneFixture theFixture)
+    public GameTests(SceneFixture theFixture)
     {
         itsFixture = theFixture;
         itsScene = theFixture.itsScene;
@@ -117,7 +117,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_OpeningFadesInThenOpensTheFieldAtLevel2()
+    public void TheOpeningFadesInThenOpensTheFieldAtLevel2()
     {
         Assert.Contains("buttons:\nlevel:\n", itsFixture.itsFading);
         Assert.Equal(0, Count(itsFixture.itsFading, 'o'));
@@ -126,7 +126,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_ClickOnAnOpenCellStartsThereAndLocksTheCells()
+    public void ClickOnAnOpenCellStartsThereAndLocksTheCells()
     {
         NewPuzzle(2, 0);
         string theOutput = Play("click 0 0");
@@ -140,7 +140,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_ArrowKeysDrawIntoOpenCellsAndUndoBackwards()
+    public void ArrowKeysDrawIntoOpenCellsAndUndoBackwards()
     {
         NewPuzzle(2, 0);
         Play("click 8 6");
@@ -158,7 +158,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_ABridgeJumpsAStraightStretchAndStepsBack()
+    public void ABridgeJumpsAStraightStretchAndStepsBack()
     {
         NewPuzzle(2, 0);
         Play("click 9 9, down, down, down, down, right, up, right, up");
@@ -170,7 +170,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_RetractStepsBackOverAWholeBridgeChain()
+    public void RetractStepsBackOverAWholeBridgeChain()
     {
         NewPuzzle(2, 0);
         Play("click 8 8");
@@ -185,7 +185,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_ADeadEndSoundsAfterTheMoveAndCanBeLeftBackwards()
+    public void ADeadEndSoundsAfterTheMoveAndCanBeLeftBackwards()
     {
         NewPuzzle(2, 0);
         Play("click 7 6, left, down, left");
@@ -194,7 +194,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_ClosingTheCircuitClearsOrFailsTheField()
+    public void ClosingTheCircuitClearsOrFailsTheField()
     {
         NewPuzzle(2, 0);
         string theOutput = Play(itsFailedCircuit);
@@ -212,7 +212,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_RetryLaysOutTheSamePuzzleAgain()
+    public void RetryLaysOutTheSamePuzzleAgain()
     {
         string theLayout = NewPuzzle(2, 0);
         Play(itsFailedCircuit);
@@ -222,7 +222,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_StartLaysOutANewPuzzleAtTheLevel()
+    public void StartLaysOutANewPuzzleAtTheLevel()
     {
         string theLayout = NewPuzzle(2, 0);
         Play(itsFailedCircuit);
@@ -233,7 +233,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_ALevelToggleSetsAndSavesTheNextStartsLevel()
+    public void ALevelToggleSetsAndSavesTheNextStartsLevel()
     {
         NewPuzzle(2, 0);
         Assert.EndsWith("level: 0\n", Play("level 1"));
@@ -249,7 +249,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_QuitClosesTheFieldFadesOutAndEnds()
+    public void QuitClosesTheFieldFadesOutAndEnds()
     {
         string theOutput = RunStart("", "quit\nup\n");
         Assert.Equal(2, theOutput.Split("buttons:").Length - 1);
