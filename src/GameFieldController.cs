@@ -52,14 +52,10 @@ public class GameFieldController : MonoBehaviour
         itsGameCells = GameCellController.RefInstance();
         // Dropped so the grid is built only once.
         itsGameCellPrefab = null;
-        theLocalPosition.x = 0.0f;
-        theLocalPosition.y = 0.0f;
         for (int idy = 0; idy < 16; ++idy)
         {
-            theLocalPosition.y = idy;
             for (int idx = 0; idx < 16; ++idx)
             {
-                theLocalPosition.x = idx;
                 int theId = idy * 16 + idx;
                 GameCellController[] theNeighbor = new GameCellController[4];
                 // Neighbor slots follow direction order 0 up, 1 right, 2 down, 3 left; grid edges
